@@ -179,9 +179,12 @@ namespace PictureBox_Rectangle_mouse
 
                 for (int j = 0; j < width * 3; j += 3)              //Последовательное заполнение тройки пикселей
                 {
-                    // Abs is never negative, so val is always in 0..255. The point 1 + 1i gives 2
-                    // * 100 = 200.
-                    int val = Convert.ToInt32(convert(j / 3, y).Abs()*100) % 256;                       //Вычисление цвета для времменной величины чтоб нормально разукрасить пиксель
+                    comlex z = convert(j / 3, y);                       //Начальное z - точка пикселя
+                    for (int n = 0; n < iter && z.Abs() < 4; n++)       //Итерации z = z^2 + c, пока |z| < 2
+                        z = z.sqr() + new comlex(c_r, c_i);
+                    // Abs is never negative, so val is always in 0..255. A final z of 1 + 1i gives
+                    // 2 * 100 = 200.
+                    int val = Convert.ToInt32(z.Abs()*100) % 256;                       //Вычисление цвета для времменной величины чтоб нормально разукрасить пиксель
                     // |100·sin| is at most 100, so the cast to Byte cannot wrap. G is val/2 (at
                     // most 127) and B is val itself.
                     pixelData[k + j] = (Byte)(Math.Abs((100 * Math.Sin(val / 30.0)))); //R
