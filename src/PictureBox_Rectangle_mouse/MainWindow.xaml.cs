@@ -110,6 +110,7 @@ namespace PictureBox_Rectangle_mouse
             // Hiding the rectangle first stops the MouseMove handlers from resizing it after the
             // button is released.
             myRect.Visibility = Visibility.Hidden;              //Сделать прямоугольник не видимым
+            e.Handled = true;                                   //Не передавать отпускание в myGrid_MouseUp, иначе масштаб применится дважды
             //Координаты левой верхней ХОЛСТА. Получить разницу координат границ прямоугольника и холста
             double  delX = Math.Abs(Picturebox.PointFromScreen(new Point(0, 0)).X - myRect.PointFromScreen(new Point(0, 0)).X),
                     delY = Math.Abs(Picturebox.PointFromScreen(new Point(0, 0)).Y - myRect.PointFromScreen(new Point(0, 0)).Y);
