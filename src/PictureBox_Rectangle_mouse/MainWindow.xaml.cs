@@ -29,7 +29,7 @@ namespace PictureBox_Rectangle_mouse
             /// <summary>
             /// Returns R² + I², the squared modulus, with no square root; for 1 + 1i it gives 2.
             /// </summary>
-            public double Abs()
+            public double SqrAbs()
             {
                 return (I * I + R * R) ;
             }
@@ -181,11 +181,11 @@ namespace PictureBox_Rectangle_mouse
                 for (int j = 0; j < width * 3; j += 3)              //Последовательное заполнение тройки пикселей
                 {
                     comlex z = convert(j / 3, y);                       //Начальное z - точка пикселя
-                    for (int n = 0; n < iter && z.Abs() < 4; n++)       //Итерации z = z^2 + c, пока |z| < 2
+                    for (int n = 0; n < iter && z.SqrAbs() < 4; n++)    //Итерации z = z^2 + c, пока |z| < 2
                         z = z.sqr() + new comlex(c_r, c_i);
-                    // Abs is never negative, so val is always in 0..255. A final z of 1 + 1i gives
+                    // SqrAbs is never negative, so val is always in 0..255. A final z of 1 + 1i gives
                     // 2 * 100 = 200.
-                    int val = Convert.ToInt32(z.Abs()*100) % 256;                       //Вычисление цвета для времменной величины чтоб нормально разукрасить пиксель
+                    int val = Convert.ToInt32(z.SqrAbs()*100) % 256;                       //Вычисление цвета для времменной величины чтоб нормально разукрасить пиксель
                     // |100·sin| is at most 100, so the cast to Byte cannot wrap. G is val/2 (at
                     // most 127) and B is val itself.
                     pixelData[k + j] = (Byte)(Math.Abs((100 * Math.Sin(val / 30.0)))); //R
